@@ -100,7 +100,8 @@ public class BaiDuAI : MonoBehaviour
     {
 
         string query = string.Empty;
-        query = baiduVoice.audioToString;
+        // The text comes from the recogniser in use: BaiDuVoice while it is enabled, else BaiduYuyin.
+        query = baiduVoice0.enabled ? baiduVoice0.audioToString : baiduVoice.audioToString;
         string AiHost = "https://aip.baidubce.com/rpc/2.0/solution/v1/unit_utterance?access_token=" + TOKEN;
         MyAIJsonClass myAijson = new MyAIJsonClass();
         myAijson.scene_id = 16361;

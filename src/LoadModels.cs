@@ -51,6 +51,12 @@ public class LoadModels : MonoBehaviour {
     public IEnumerator NPCMoveOut(GameObject npc, string npcName) {
         // A zero wait still defers the setup until the next frame.
         yield return new WaitForSeconds(0);
+        // An avatar already under npcPos means a role swap: it goes, and the new one says the
+        // change-clothes line.
+        if (npcPos.childCount > 0) {
+            isChangeCloth = true;
+            Destroy(npcPos.GetChild(0).gameObject);
+        }
         // The NPC's parent and npcTargetPos are both npcPos.
         npc.transform.parent = npcPos;
         NPCAnimManager npcAnimManager = npc.AddComponent<NPCAnimManager>();
