@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Commands
 {
     private static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-    public const string Help = "commands: MeetLove | startRecord | stopRecord | cancelRecord | CloseAiSayVoice 0|1 | YES | NO | OK | say TEXT | tap PART | quit";
+    public const string Help = "commands: MeetLove | StartMic | startRecord | stopRecord | cancelRecord | CloseAiSayVoice 0|1 | YES | NO | OK | say TEXT | tap PART | quit";
 
     public static void Run(string line)
     {
@@ -21,6 +21,9 @@ public static class Commands
         {
             case "MeetLove":
                 Scenes.buttonScript.MeetLove();
+                break;
+            case "StartMic":
+                Scenes.baiduVoice.StartMic();
                 break;
             case "startRecord":
                 Scenes.baiduYuyin.startRecord();

@@ -123,9 +123,13 @@ public static class Scenes
         baiduVoice._audio = wave;
         baiduVoice.StartRecord = startRecord;
 
-        VoiceManager voiceManager = manager.AddComponent<VoiceManager>();
-        voiceManager.baiduVoice = baiduVoice;
-        voiceManager.baiduYuYin = baiduYuyin;
+        // With a microphone (STANDIN_MIC_WAV) this is the desktop scene: no VoiceManager, so BaiDuVoice listens.
+        if (Environment.GetEnvironmentVariable("STANDIN_MIC_WAV") == null)
+        {
+            VoiceManager voiceManager = manager.AddComponent<VoiceManager>();
+            voiceManager.baiduVoice = baiduVoice;
+            voiceManager.baiduYuYin = baiduYuyin;
+        }
 
         MyRayCast myRayCast = manager.AddComponent<MyRayCast>();
         myRayCast.getVerbalTrick = getVerbalTrick;
