@@ -40,12 +40,12 @@ public static class Host
         return folder;
     }
 
-    /// <summary>A start of the app with its data in the folder (a new device when none is given); the start scene is loaded.</summary>
+    /// <summary>A start of the app with its data in the folder, as Player keeps it (a new device when none is given); the start scene is loaded.</summary>
     public static string Start(string folder = null)
     {
         folder = folder ?? NewFolder();
         screen.GetStringBuilder().Clear();
-        Scenes.Start(folder);
+        Scenes.Start(Path.Combine(folder, "files"));
         Engine.Frame(0.1f);
         return folder;
     }
