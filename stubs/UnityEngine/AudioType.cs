@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public enum AudioType
     {
-        UNKNOWN,
-        WAV,
         MPEG,
     }
 }

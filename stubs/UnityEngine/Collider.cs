@@ -1,8 +1,7 @@
-// Stand-in for Unity's Collider: a box of this size around its object's position.
+// Stand-in for Unity's Collider: a unit box around its object's position.
 namespace UnityEngine
 {
     public class Collider : Component
     {
-        public Vector3 size = new Vector3(1, 1, 1);
     }
 }

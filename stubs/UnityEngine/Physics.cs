@@ -1,5 +1,5 @@
 // Stand-in for Unity's Physics: a ray along +z (the stand-in Camera's only direction) hits the
-// nearest active box collider in front of its origin.
+// nearest active unit-box collider in front of its origin.
 namespace UnityEngine
 {
     public static class Physics
@@ -16,8 +16,8 @@ namespace UnityEngine
                     continue;
                 }
                 Vector3 centre = gameObject.transform.position;
-                float front = centre.z - collider.size.z / 2 - ray.origin.z;
-                bool across = System.Math.Abs(ray.origin.x - centre.x) <= collider.size.x / 2 && System.Math.Abs(ray.origin.y - centre.y) <= collider.size.y / 2;
+                float front = centre.z - 0.5f - ray.origin.z;
+                bool across = System.Math.Abs(ray.origin.x - centre.x) <= 0.5f && System.Math.Abs(ray.origin.y - centre.y) <= 0.5f;
                 if (across && front >= 0 && front < nearest)
                 {
                     nearest = front;
