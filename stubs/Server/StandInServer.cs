@@ -17,6 +17,7 @@ using System.Web;
 public class StandInServer
 {
     public const int DefaultPort = 8765;
+    private static readonly System.Text.Json.JsonSerializerOptions jsonOptions = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     /// <summary>Each request's method, decoded path and query, and body, in the order they came.</summary>
     public readonly List<string> requests = new List<string>();
@@ -231,6 +232,6 @@ public class StandInServer
 
     private static byte[] Json(JsonNode node)
     {
-        return Encoding.UTF8.GetBytes(node.ToJsonString(new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+        return Encoding.UTF8.GetBytes(node.ToJsonString(jsonOptions));
     }
 }
