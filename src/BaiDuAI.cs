@@ -112,16 +112,17 @@ public class BaiDuAI : MonoBehaviour
         header["Content-Type"] = "application/json;charset=UTF-8";
         WWW w = new WWW(AiHost, postBytes, header);
         yield return w;
-        JsonData data = JsonMapper.ToObject(w.text);//JsonMapper框架解析包
+        intent = "nointention";
         Debug.Log("getAIText===" + w.text);
         try
         {
+            JsonData data = JsonMapper.ToObject(w.text);//JsonMapper框架解析包
             // "satisfy" means the intent is complete. Only the first candidate and its first slot
             // are read.
             if (data["result"]["action_list"][0]["action_type"]["act_type"].ToString() == "satisfy")//判断该句话是否有人家限定的意图
             {
-                // With no slots, word_slot and original_word keep their previous values and are
-                // sent to the backend again.
+                // With no slots, word_slot and original_word are cleared, so no slot of an earlier
+                // reply reaches the backend.
                 if (data["result"]["qu_res"]["intent_candidates"][0]["slots"].Count > 0)
                 {
                     word_slot = data["result"]["qu_res"]["intent_candidates"][0]["slots"][0]["type"].ToString();
@@ -133,6 +134,8 @@ public class BaiDuAI : MonoBehaviour
                 }
                 else
                 {
+                    word_slot = string.Empty;
+                    original_word = string.Empty;
                     yitu1.text = "意图完成,没有词槽";
                     Debug.Log("意图完成,没有词槽");
                 }
@@ -219,7 +222,7 @@ public class BaiDuAI : MonoBehaviour
     /// <returns></returns>
     public IEnumerator GetVerbalTrickAndAnim()
     {
-        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Index/appchat_speak?uid=" + GameContrl.myRobotid + "&query_key=" + intent + "&word_slot=" + word_slot + "&original_word=" + original_word);
+        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Index/appchat_speak?uid=" + GameContrl.myRobotid + "&query_key=" + intent + "&word_slot=" + word_slot + "&original_word=" + WWW.EscapeURL(original_word));
         yield return www;
         Debug.Log("获取的话术="+ www.text);
         JsonData jd = JsonMapper.ToObject(www.text);//JsonMapper框架解析包
@@ -238,7 +241,7 @@ public class BaiDuAI : MonoBehaviour
         }
         // The model is swapped only when both fields exist and are non-empty. change_action is
         // stored before the avatar load starts.
-        if (jd["change_role"] != null && jd["change_action"] != null && jd["change_role"].ToString() != string.Empty && jd["change_action"].ToString() != string.Empty)
+        if (jd.ContainsKey("change_role") && jd.ContainsKey("change_action") && jd["change_role"] != null && jd["change_action"] != null && jd["change_role"].ToString() != string.Empty && jd["change_action"].ToString() != string.Empty)
         {
             GameContrl.lastss[1] = jd["change_action"].ToString();
             acq.GetAvatarGameObject(jd["change_role"].ToString(), loadModels.LoadNPC);//把npc换习惯和服装
@@ -262,7 +265,7 @@ public class BaiDuAI : MonoBehaviour
         // Set before the download, so the microphone UI is locked while the audio is still being
         // fetched.
         isSaying = true;
-        url = "http://tsn.baidu.com/text2audio?tex=" + saytext + "&lan=zh&per=4&pit=6&spd=6&cuid=08-11-96-CA-E8-98&ctp=1&tok=" + TOKEN;
+        url = "http://tsn.baidu.com/text2audio?tex=" + WWW.EscapeURL(saytext) + "&lan=zh&per=4&pit=6&spd=6&cuid=08-11-96-CA-E8-98&ctp=1&tok=" + TOKEN;
         var w = new WWW(url);
         yield return w;
         if (w.error == string.Empty || w.error == null)

@@ -110,7 +110,7 @@ public class BaiDuVoice : MonoBehaviour
                 if (m_jd["err_msg"].ToString() == "success.")
                 {
                     audioToString = m_jd["result"][0].ToString();
-                    if (audioToString.Substring(audioToString.Length - 1) == "，")//防止百度识别的文字后面还有句号
+                    if (audioToString.Length > 0 && audioToString.Substring(audioToString.Length - 1) == "，")//防止百度识别的文字后面还有句号
                     {
                         audioToString = audioToString.Substring(0, audioToString.Length - 1);
                     }
@@ -190,7 +190,6 @@ public class BaiDuVoice : MonoBehaviour
     /// </summary>
     public void EndMic()
     {
-        Microphone.End(MicrophoneName);//关闭录音
         #region 计算文件长度
         lastPos = Microphone.GetPosition(MicrophoneName);
         if (Microphone.IsRecording(MicrophoneName))
@@ -202,6 +201,7 @@ public class BaiDuVoice : MonoBehaviour
             audioLength = 3;
         }
         #endregion
+        Microphone.End(MicrophoneName);//关闭录音
         Debug.Log("Stop");
         // The whole clip buffer is encoded: 48000 samples become 96000 bytes.
         if (aud.clip != null)
@@ -217,7 +217,7 @@ public class BaiDuVoice : MonoBehaviour
     /// </summary>
     public IEnumerator UpLoadAudioToString(string Peoplesay)
     {
-        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Member/appspeak_content?uid=" + GameContrl.myRobotid + "&speak_content=" + Peoplesay + "&deviceType=3&number=" + GameContrl.Robotid);
+        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Member/appspeak_content?uid=" + GameContrl.myRobotid + "&speak_content=" + WWW.EscapeURL(Peoplesay) + "&deviceType=3&number=" + GameContrl.Robotid);
         yield return www;
     }
     //------------音频只能导出为wav格式的文件-------------(导出的文件是wav，通过格式工厂转化为mp3格式)（经百度解析识别率并没有mp3文件的识别率高）
@@ -432,7 +432,7 @@ public class BaiDuVoice : MonoBehaviour
         {
             for (int i = 0; i < myVolume.Length; i++)
             {
-                if (i == 0 || i == 1 || i == 2 || i == 3)
+                if (i == 0 || i == 1 || i == 2 || i == 3 || i == 4)
                 {
                     myVolume[i].gameObject.SetActive(true);
                 }
@@ -534,7 +534,7 @@ public class BaiDuVoice : MonoBehaviour
             }
             int sampleWindow = 128;
             float[] data = new float[sampleWindow];
-            if (Microphone.GetPosition(MicrophoneName) > 80000)
+            if (Microphone.GetPosition(MicrophoneName) > rate * 5)
             {
                 StartMic();
             }

@@ -174,7 +174,7 @@ public class BaiduYuyin : MonoBehaviour
         {
             for (int i = 0; i < myVolume.Length; i++)
             {
-                if (i == 0 || i == 1 || i == 2 || i == 3)
+                if (i == 0 || i == 1 || i == 2 || i == 3 || i == 4)
                 {
                     myVolume[i].gameObject.SetActive(true);
                 }
@@ -255,7 +255,7 @@ public class BaiduYuyin : MonoBehaviour
     /// </summary>
     public IEnumerator UpLoadAudioToString(string Peoplesay)
     {
-        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Member/appspeak_content?uid=" + GameContrl.myRobotid + "&speak_content=" + Peoplesay + "&deviceType=3&number=" + GameContrl.Robotid);
+        WWW www = new WWW(GameContrl.address_s[0] + "/Index/Member/appspeak_content?uid=" + GameContrl.myRobotid + "&speak_content=" + WWW.EscapeURL(Peoplesay) + "&deviceType=3&number=" + GameContrl.Robotid);
         yield return www;
     }
 }

@@ -256,6 +256,7 @@ public class GameContrl : MonoBehaviour
         if (!table.ContainsKey(lastID))
         {
             Debug.Log("删除不存在的NPC " + lastID);
+            return;
         }
         //隐藏
         if (isHide)

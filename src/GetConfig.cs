@@ -121,7 +121,7 @@ public class GetConfig : MonoBehaviour {
 
 
         // time carries seconds since startup as a float.
-        WWW wwwRegister = new WWW(config[0] + "/Index/Member/get_configs?uid=" + robotID + "&deviceType=" + deviceType + "&cameraNum=" + devices.Length + "&MicNum=1&sversion=" + version + "&operatingSystem=" + operatingSystem+"&time="+ Time.time);
+        WWW wwwRegister = new WWW(config[0] + "/Index/Member/get_configs?uid=" + robotID + "&deviceType=" + deviceType + "&cameraNum=" + devices.Length + "&MicNum=1&sversion=" + version + "&operatingSystem=" + WWW.EscapeURL(operatingSystem)+"&time="+ Time.time);
         yield return wwwRegister;
 
         // The request counts as a success when error is null or empty.
@@ -147,6 +147,9 @@ public class GetConfig : MonoBehaviour {
         }
         else {
             Debug.Log("GetConfig error ==" + wwwRegister.error + "  Url=" + wwwRegister.url);
+            // A failed registration is tried again after 60 s, as an offline start is.
+            yield return new WaitForSeconds(60);
+            StartCoroutine(LoadConfig());
 
         }
     }

@@ -55,7 +55,7 @@ public class LoadAssetBundle : MonoBehaviour
         // and voiceName "01" give "AssetVoice/greet/greet_01.oy".
         WWW www = WWW.LoadFromCacheOrDownload(GameContrl.address_s[1] + "AssetVoice/" + savepath  + "/" + savepath+"_" + voiceName + ".oy", versionId);
         yield return www;     
-        // A failed download here skips the callback without logging; LoadTexture does the same.
+        // A failed download is logged and skips the callback; LoadTexture skips it without logging.
         if (www.error==string.Empty||www.error==null)
         {         
             AssetBundle bundle = www.assetBundle;
@@ -72,6 +72,11 @@ public class LoadAssetBundle : MonoBehaviour
             
                 bundle.Unload(false);       
             }      
+        }
+        else
+        {
+            Debug.Log("HS####" + www.url + "=");
+            Debug.Log("HS####==" + www.error + "=");
         }
         www.Dispose();
     }

@@ -144,6 +144,13 @@ public class MyUpDate : MonoBehaviour
             WWW www = new WWW(apk_url);
             yield return www;
             Debug.Log("Finish DownLoadNewApk====");
+            if (www.error != null && www.error != string.Empty)
+            {
+                Debug.Log("DownLoadNewApk error ==" + www.error);
+                DownLoading.SetActive(false);
+                updateUI.SetActive(true);
+                yield break;
+            }
             //APK输出到本地
             saveFiles.SaveAllFiles(apkPath, www.bytes, apkName);
             DownLoading.SetActive(false);

@@ -42,6 +42,19 @@ public class AppTests
     }
 
     [Fact]
+    public void FailedApkDownloadSavesNothingAndOffersTheUpdateAgain()
+    {
+        string folder = Host.Welcome();
+        MyUpDate update = Scenes.myUpDate;
+        Commands.Run("NO");
+        update.SetValue("{\"code\":\"200\",\"msg\":\"\",\"data\":{\"type\":\"1\",\"version_code\":\"1.2\",\"upgrade_point\":\"\",\"apk_url\":\"http://assets.example/AppAssetBundleBuilder/apk/app-1.2.apk\",\"is_upload\":\"1\",\"apk_name\":\"app-1.2.apk\"}}");
+        Commands.Run("YES");
+        Assert.True(Host.RunUntil(() => update.updateUI.activeInHierarchy, 5));
+        Assert.False(update.DownLoading.activeInHierarchy || update.finishUpdate.activeInHierarchy);
+        Assert.False(File.Exists(Path.Combine(folder, "apk", "app-1.2.apk")));
+    }
+
+    [Fact]
     public void UpdateReusesAnApkOfTheSameNameWithoutADownload()
     {
         string folder = Host.Welcome();
@@ -152,6 +165,8 @@ public class AppTests
         Assert.False(hidden.activeInHierarchy);
         Assert.True(gone == null);
         Assert.False(GameContrl.ContainsKey("npc-hidden") || GameContrl.ContainsKey("npc-gone"));
+        game.DeleteNPC("npc-missing", true);
+        Assert.Same(hidden, game.cacheNpc);
 
         GameObject shown = new GameObject("npc-shown");
         GameContrl.Add("npc-shown", shown);

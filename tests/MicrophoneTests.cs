@@ -79,6 +79,34 @@ public class MicrophoneTests : IDisposable
     }
 
     [Fact]
+    public void EmptyRecognitionReopensTheMicrophone()
+    {
+        string transcript = (string)Host.server.data["transcript"];
+        Host.server.data["transcript"] = string.Empty;
+        try
+        {
+            Listen(Path.Combine(AppContext.BaseDirectory, "data", "speech.wav"));
+            Assert.True(Host.RunUntil(() => Host.Screen.Contains("声音转化为文字失败")), Host.Screen);
+        }
+        finally
+        {
+            Host.server.data["transcript"] = transcript;
+        }
+        Assert.True(Microphone.IsRecording(null));
+    }
+
+    [Fact]
+    public void LongPhraseRestartsTheRecordingBeforeItsBufferWraps()
+    {
+        int recognitions = Host.Requests("/server_api").Length;
+        Listen(Tone(7));
+        Assert.True(Host.RunUntil(() => Host.Requests("/server_api").Length > recognitions, 12), Host.Screen);
+        byte[] speech = Convert.FromBase64String(JsonDocument.Parse(Host.Requests("/server_api").Last().Split(' ', 3)[2]).RootElement.GetProperty("speech").GetString());
+        // In time order the tone comes first and the end of the buffer is never written.
+        Assert.All(Enumerable.Range(speech.Length / 2 - 800, 800), i => Assert.Equal(0, BitConverter.ToInt16(speech, i * 2)));
+    }
+
+    [Fact]
     public void WhileTheAvatarSpeaksTextWithoutACommandWordIsDropped()
     {
         int recognitions = Host.Requests("/server_api").Length;

@@ -22,6 +22,25 @@ public class StartTests
     }
 
     [Fact]
+    public void FailedRegistrationIsTriedAgainAfterAMinute()
+    {
+        Host.Start();
+        Host.server.down = true;
+        try
+        {
+            Commands.Run("MeetLove");
+            Host.RunUntil(() => false, 5);
+        }
+        finally
+        {
+            Host.server.down = false;
+        }
+        Assert.True(Scenes.gameContrl == null);
+        Assert.Contains("GetConfig error ==503", Host.Screen);
+        Assert.True(Host.RunUntil(() => Scenes.gameContrl != null, 60));
+    }
+
+    [Fact]
     public void FirstStartWelcomesWithTheAvatarLoadedUnderNpcPos()
     {
         Host.Welcome();

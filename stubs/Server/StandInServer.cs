@@ -21,9 +21,12 @@ public class StandInServer
 
     /// <summary>Each request's method, decoded path and query, and body, in the order they came.</summary>
     public readonly List<string> requests = new List<string>();
+    /// <summary>While set, every request is answered 503, as by a server that is down.</summary>
+    public volatile bool down;
+    /// <summary>What the server answers from, read from data.json.</summary>
+    public readonly JsonNode data;
     private readonly HttpListener listener = new HttpListener();
     private readonly string folder = AppContext.BaseDirectory;
-    private readonly JsonNode data;
     private readonly string stateFile;
     private readonly JsonObject devices;
 
@@ -56,11 +59,11 @@ public class StandInServer
             {
                 requests.Add(line + " " + body);
             }
-            int status = 200;
+            int status = down ? 503 : 200;
             byte[] answer;
             try
             {
-                answer = Answer(path, context.Request.QueryString, body);
+                answer = down ? new byte[0] : Answer(path, context.Request.QueryString, body);
             }
             catch (Exception e)
             {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Microphone, a device: one microphone whose sound is the 16-bit mono WAV file
 // that the environment setting STANDIN_MIC_WAV names (silence without it), heard from the start of
-// each recording and written into the looping clip as game time passes.
+// a recording that begins while none is on (a restart while recording hears on) and written into
+// the looping clip as game time passes.
 using System;
 using System.IO;
 using System.Text;
@@ -13,6 +14,7 @@ namespace UnityEngine
         private static float[] sound = new float[0];
         private static int soundRate = 1;
         private static float startTime;
+        private static float soundStart;
         private static int written;
         private static bool recording;
 
@@ -24,7 +26,11 @@ namespace UnityEngine
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             clip = new AudioClip("Microphone", lengthSec * frequency, 1, frequency);
-            ReadWav(Environment.GetEnvironmentVariable("STANDIN_MIC_WAV"));
+            if (!recording)
+            {
+                ReadWav(Environment.GetEnvironmentVariable("STANDIN_MIC_WAV"));
+                soundStart = Time.time;
+            }
             startTime = Time.time;
             written = 0;
             recording = true;
@@ -55,7 +61,7 @@ namespace UnityEngine
             int now = (int)((Time.time - startTime) * clip.frequency);
             for (; written < now; written++)
             {
-                long source = (long)written * soundRate / clip.frequency;
+                long source = (long)((startTime - soundStart) * soundRate) + (long)written * soundRate / clip.frequency;
                 clip.data[written % clip.samples] = source < sound.Length ? sound[source] : 0;
             }
         }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 
@@ -86,6 +87,12 @@ namespace UnityEngine
             {
                 error = e.Message;
             }
+        }
+
+        /// <summary>UTF-8 percent-encoding for a query value, a space as '+'.</summary>
+        public static string EscapeURL(string s)
+        {
+            return WebUtility.UrlEncode(s);
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version)
