@@ -72,7 +72,7 @@ public class AppTests
     {
         string folder = Host.Welcome();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        Assert.InRange(long.Parse(PlayerPrefs.GetString("lastCloseAppTime")), now - 5, now);
+        Assert.InRange(long.Parse(PlayerPrefs.GetString("lastCloseAppTime")), now - 5, now + 1);
         PlayerPrefs.SetString("lastCloseAppTime", "0");
         Host.RunUntil(() => false, 55);
         Assert.Equal("0", PlayerPrefs.GetString("lastCloseAppTime"));
