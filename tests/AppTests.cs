@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 to 16: app update, close time, asset loaders, files, scene bookkeeping, small behaviours.</summary>
+/// <summary>App update, close time, asset loaders, files, scene bookkeeping, small behaviours.</summary>
 public class AppTests
 {
     [Fact]

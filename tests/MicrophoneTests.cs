@@ -5,7 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: talking through the desktop microphone (BaiDuVoice, in HS1 without VoiceManager).</summary>
+/// <summary>Talking through the desktop microphone (BaiDuVoice, in HS1 without VoiceManager).</summary>
 public class MicrophoneTests : IDisposable
 {
     public void Dispose()

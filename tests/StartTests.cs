@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 3: start-up and registration, the main scene and welcome, the speech lines.</summary>
+/// <summary>Start-up and registration, the main scene and welcome, the speech lines.</summary>
 public class StartTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4 to 8: talking through the Android recogniser, dialogue and reply, role swap, touch, mute.</summary>
+/// <summary>Talking through the Android recogniser, dialogue and reply, role swap, touch, mute.</summary>
 public class TalkTests
 {
     private static readonly string[] fallback = { "我忘记了，你说的什么，能告诉我吗？", "对不起，我还没有记起来。", "我的记忆正在慢慢回来，等一下行吗？", "你是谁，希望你不要嫌弃我" };
