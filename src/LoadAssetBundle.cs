@@ -27,7 +27,7 @@ public class LoadAssetBundle : MonoBehaviour
             {
                 // The bundle must hold a prefab named "<AvatarID>.prefab". The clone is renamed to
                 // the id because GameContrl finds and compares NPCs by name.
-                GameObject myNPC = Instantiate(bundle.LoadAsset<GameObject>(AvatarID + @".prefab")) as GameObject;
+                GameObject myNPC = Instantiate(bundle.LoadAsset<GameObject>(AvatarID + @".prefab"));
                 myNPC.name = AvatarID;
                 action.Invoke(myNPC, AvatarID);
                 // The bundle stays loaded one second after the callback. Unload(false) then frees
