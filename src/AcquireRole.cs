@@ -17,7 +17,7 @@ public class AcquireRole : MonoBehaviour {
     }
     public void GetMusic(string MusicPath,string MusicName,System.Action<AudioClip>action)
     {
-        StartCoroutine(m_load.LoadMusic(MusicPath,MusicName,action)); ;
+        StartCoroutine(m_load.LoadMusic(MusicPath,MusicName,action));
     }
     public void GetSceneInformation(string pathID, System.Action<string> action)
     {

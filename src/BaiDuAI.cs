@@ -99,9 +99,8 @@ public class BaiDuAI : MonoBehaviour
     public IEnumerator getAIText()
     {
 
-        string query = string.Empty;
         // The text comes from the recogniser in use: BaiDuVoice while it is enabled, else BaiduYuyin.
-        query = baiduVoice0.enabled ? baiduVoice0.audioToString : baiduVoice.audioToString;
+        string query = baiduVoice0.enabled ? baiduVoice0.audioToString : baiduVoice.audioToString;
         string AiHost = "https://aip.baidubce.com/rpc/2.0/solution/v1/unit_utterance?access_token=" + TOKEN;
         MyAIJsonClass myAijson = new MyAIJsonClass();
         myAijson.scene_id = 16361;
@@ -272,8 +271,7 @@ public class BaiDuAI : MonoBehaviour
         {
             if (w.isDone)
             {
-                AudioClip clip = null;
-                clip = w.GetAudioClip(true, false, AudioType.MPEG);
+                AudioClip clip = w.GetAudioClip(true, false, AudioType.MPEG);
 
                 for (int i = 0; i < faceLenth; i++)
                 {

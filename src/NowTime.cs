@@ -10,8 +10,7 @@ public class NowTime : MonoBehaviour {
     public string MyNowTime()
     {
         // Unix time in whole seconds, rounded to the nearest integer, as a decimal string.
-        string tempts = System.Convert.ToInt64((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds).ToString();
-        return tempts;
+        return System.Convert.ToInt64((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds).ToString();
     }
    
 }

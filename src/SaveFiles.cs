@@ -73,15 +73,13 @@ public class SaveFiles : MonoBehaviour {
     /// 保存任意文件
     /// </summary>
     /// <param name="filePath"></param>
-    /// <param name="bytes0"></param>
+    /// <param name="bytes"></param>
     /// <param name="fileName"></param>
-    public void SaveAllFiles(string filePath, Byte[] bytes0, string fileName) {
+    public void SaveAllFiles(string filePath, Byte[] bytes, string fileName) {
 
         if (!Directory.Exists(filePath)) {
             Directory.CreateDirectory(filePath);
         }
-
-        byte[] bytes = bytes0;
 
         filePath = filePath + "/" + fileName;
 
