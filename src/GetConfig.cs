@@ -138,7 +138,7 @@ public class GetConfig : MonoBehaviour {
                 PlayerPrefs.SetInt("openAppTimes", openAppTimes);
                 PlayerPrefs.SetString("myRobotId", myRobotID);
                 //开机登陆时进行判断，上次关机时间和退出服务的时间
-                WWW www0 = new WWW(config[0] + "/Index/Member/quit_record?uid=" + myRobotID + "&number=" + robotID + "&deviceType=3&quittime=" + lastCloseAppTime);
+                WWW www0 = new WWW(config[0] + "/Index/Member/quit_record?uid=" + myRobotID + "&number=" + robotID + "&deviceType=" + deviceType + "&quittime=" + lastCloseAppTime);
                 yield return www0;
                 // HS1 loads once quit_record returns, whatever its result.
                 SceneManager.LoadSceneAsync("HS1");//初始化完毕进入游戏
