@@ -248,8 +248,8 @@ public class BaiDuVoice : MonoBehaviour
         Byte[] subChunk1 = BitConverter.GetBytes(16);
         stream.Write(subChunk1, 0, 4);
 
-        UInt16 two = 1;
-        Byte[] audioFormat = BitConverter.GetBytes(two);
+        UInt16 pcmFormat = 1;
+        Byte[] audioFormat = BitConverter.GetBytes(pcmFormat);
         stream.Write(audioFormat, 0, 2);
 
         Byte[] numChannels = BitConverter.GetBytes(channels);
